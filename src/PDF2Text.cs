@@ -108,9 +108,15 @@ public abstract class PDF2Text
 
     ~Document()
     {
-      // Runs on the finalizer thread; if Close_ reports an error, Verify throws from the
-      // finalizer.
-      Close();
+      // Runs on the finalizer thread, where an exception would end the process, so an error that
+      // Close_ reports here is dropped.
+      try
+      {
+        Close();
+      }
+      catch (IXRORIO.Exception)
+      {
+      }
     }
 
     public uint GetPagesNum()

@@ -102,6 +102,16 @@ public class PDF2TextTests : IDisposable
   }
 
   [Fact]
+  public void FinalizerSwallowsAFailedClose()
+  {
+    // UnInitialize makes the engine forget the open handle, so the finalizer's close fails.
+    new Action(() => new PDF2Text.Document(WritePdf("left open")))();
+    PDF2Text.UnInitialize();
+    GC.Collect();
+    GC.WaitForPendingFinalizers();
+  }
+
+  [Fact]
   public void EngineErrorsCarryTheirCode()
   {
     string missing = Path.Combine(folder, "missing.pdf");

@@ -133,10 +133,7 @@ namespace IXRORIO
       PDLPSTypeCheck = (PDLUnknown + 32),
       PDLPSRangeCheck = (PDLUnknown + 33),
       PDLPSUndefinedResult = (PDLUnknown + 34),
-      /// <summary>
-      /// Written as a literal; it still equals PDLUnknown + 35, keeping the PDL run without a gap.
-      /// </summary>
-      PDLImgUnrecognizedFormat = (4036),
+      PDLImgUnrecognizedFormat = (PDLUnknown + 35),
       PDLFileOpen = (PDLUnknown + 36),
       PDLFileSave = (PDLUnknown + 37),
       PDLFileCreate = (PDLUnknown + 38),

@@ -166,8 +166,6 @@ public abstract class PDF2Text
   [DllImport("PDF2Text.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode, SetLastError = true, ExactSpelling = true, EntryPoint = "PDF2TextUnInitialize")]
   private static extern void UnInitialize_();
 
-  // Methods
-
   public static void Initialize(string password)
   {
     // Each Initialize_ result is checked, so a rejected PIN surfaces as an exception carrying the

@@ -5,7 +5,7 @@ using System.Text;
 using Xunit;
 
 /// <summary>
-/// Each job of the wrapper, through its public calls, on PDFs the tests write themselves.
+/// Each use of the wrapper, through its public calls, on PDFs the tests write themselves.
 /// </summary>
 public class PDF2TextTests : IDisposable
 {
